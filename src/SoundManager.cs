@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SoundManager : MonoBehaviour
+{
+    public void btnClickSound()
+    {
+        GetComponent<AudioSource>().Play();
+    }
+}

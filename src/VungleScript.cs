@@ -1,0 +1,5 @@
+public static class VungleScript
+{
+    public static string vunglePlacementID;
+    public static bool rewardedAd;
+}
