@@ -36,6 +36,7 @@ public class InstructionController : MonoBehaviour
             playclip = 0;
             source.clip = instructionclip[playclip];
             source.Play();
+            playclip++;
             
         }
 
