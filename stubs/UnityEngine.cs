@@ -76,7 +76,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message method by name, private ones included, as the engine does.</summary>
-        public static object Send(object target, string method, object arg = null)
+        internal static object Send(object target, string method, object arg = null)
         {
             MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             if (m == null) return null;
