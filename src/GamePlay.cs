@@ -112,9 +112,10 @@ public class GamePlay : MonoBehaviour
         txt.text = string.Empty;
 
         // GlobalConstant fields are static and survive scene loads. Every mission start has to
-        // reset them, or a retry would carry over the last run's kills, charges and game-over
-        // state.
+        // reset them, or a retry would carry over the last run's kills, charges, countdown and
+        // game-over state.
         GlobalConstant.C4Exlosion = false;
+        GlobalConstant.C4DestroyTime = 0;
         GlobalConstant.totalKill = 0;
         GlobalConstant.totalc4exploded = 0;
 
@@ -163,6 +164,12 @@ public class GamePlay : MonoBehaviour
         gameSuccess.SetActive(true);
         playerUI.SetActive(false);
         gameOn.SetActive(false);
+
+        if (!isRunSuccess)
+        {
+            isRunSuccess = true;
+            GameData.Instance.SetCoins(GameData.Instance.GetCoins() + coins);
+        }
     }
 
     void GameOverPannel()
@@ -246,7 +253,7 @@ public class GamePlay : MonoBehaviour
         }
 
         // coinsBoxTrigger is a one-shot flag. Clearing it means each box adds 1000 only once, and
-        // the total is saved later in GameOverPannel.
+        // the total is saved later in GameSuccessPannel or GameOverPannel.
         if (GlobalConstant.coinsBoxTrigger)
         {
             GlobalConstant.coinsBoxTrigger = false;

@@ -34,14 +34,14 @@ public class HeliGenObj : MonoBehaviour
     {
         for (int i = 0; i <= ObjectActive.Length - 1; i++)
         {
-            // genObjectCount is one running total for all entries, and each entry's numOfObject is
-            // compared against it. Each trigger spawns at most one object per entry.
+            // genObjectCount counts the triggers so far, so each trigger spawns one object per
+            // entry until that entry has numOfObject of them.
             if (genObjectCount < ObjectActive[i].numOfObject)
             {
                 Instantiate(ObjectActive[i].genObject, ObjectActive[i].genposition.transform.position, Quaternion.identity);
-                genObjectCount++;
             }
         }
+        genObjectCount++;
     }
 
     [System.Serializable]

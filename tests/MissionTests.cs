@@ -17,7 +17,6 @@ public abstract class MissionTest
 
     protected static void Start(int level = 0)
     {
-        GlobalConstant.C4DestroyTime = 0;
         GlobalConstant.isC4buttonPress = false;
         GlobalConstant.numOfGarnadUsed = 0;
         GunHanddle.canLounchWeapon = false;
@@ -61,9 +60,9 @@ public class LevelTests : MissionTest
     {
         Start(1);
         GamePlay before = Game;
-        Run("set totalKill 2", "click btnRetry", "wait 0.1");
+        Run("set totalKill 2", "set C4DestroyTime 5", "click btnRetry", "wait 6");
         Assert.NotSame(before, Game);
-        Assert.Equal(0, GlobalConstant.totalKill);
+        Assert.Equal((0, 0), (GlobalConstant.totalKill, GlobalConstant.totalc4exploded));
         Assert.True(Level.partner_1.GetComponent<AI>().followPlayer);
 
         Run("click btnNext", "wait 0.1");
@@ -153,11 +152,13 @@ public class GamePlayTests : MissionTest
     {
         Start(1);
         PlayerPrefs.SetInt("UnlockLevel", unlocked);
-        Run("set totalKill 4", "set totalc4exploded 1", "wait 1.9");
+        int coins = GameData.Instance.GetCoins();
+        Run("set coinsBoxTrigger true", "wait 0.1", "set totalKill 4", "set totalc4exploded 1", "wait 1.9");
         Assert.False(Game.gameSuccess.activeSelf);
         Run("wait 0.2");
         Assert.True(Game.gameSuccess.activeSelf && GlobalConstant.isSuccess);
         Assert.Equal(after, PlayerPrefs.GetInt("UnlockLevel", 1));
+        Assert.Equal(coins + 1000, GameData.Instance.GetCoins());
     }
 
     [Fact]
@@ -261,12 +262,12 @@ public class SceneObjectTests : MissionTest
     public void HelicopterDropSpawnsOnePerEntryUntilTheCountReachesIt()
     {
         Start();
-        int[] spawned = Enumerable.Range(0, 3).Select(i =>
+        int[] spawned = Enumerable.Range(0, 4).Select(i =>
         {
             Run("enter HeliZone heli");
             return MissionScene.Count("drop");
         }).ToArray();
-        Assert.Equal(new[] { 2, 3, 3 }, spawned);
+        Assert.Equal(new[] { 2, 4, 5, 5 }, spawned);
     }
 
     [Fact]
@@ -336,5 +337,8 @@ public class SceneObjectTests : MissionTest
         Start();
         Run("control Mobile", "set canLounchWeapon true", "press Fire", "wait 0.1");
         Assert.Equal(2, MissionScene.Launcher.ammo);
+        Run("wait 1.5");
+        Assert.True(Game.recoverStingerPannel.activeSelf);
+        Assert.Equal(0, Time.timeScale);
     }
 }

@@ -97,6 +97,7 @@ namespace SolvoVik
                             else if (count == 1 && gameplay.recoverStingerPannel.activeSelf == false)
                             {
                                 gameplay.recoverStingerPannel.SetActive(true);
+                                Time.timeScale = 0;
                             }
                         }
                     }
