@@ -7,7 +7,7 @@ namespace SolvoVik
     public class GunHanddle : MonoBehaviour
     {
         public WeaponController weapon;
-        private InputControl Player;
+        private InputControl input;
         private GamePlay gameplay;
         public static bool canLounchWeapon;
         /// <summary>
@@ -19,14 +19,14 @@ namespace SolvoVik
         private void Start()
         {
             gameplay = FindObjectOfType<GamePlay>();
-            Player = FindObjectOfType<InputControl>();
+            input = FindObjectOfType<InputControl>();
             // Resets the shared static flag, so each new instance starts with the launcher usable.
             GlobalConstant.CanUseStinger = true;
         }
 
         private void Update()
         {
-            if (Player.control == InputControl.Control.KeyBoard)
+            if (input.control == InputControl.Control.KeyBoard)
             {
 
                 if (Input.GetButton("Fire"))
@@ -68,7 +68,7 @@ namespace SolvoVik
                     }
                 }
             }
-            else if (Player.control == InputControl.Control.Mobile)
+            else if (input.control == InputControl.Control.Mobile)
             {
                 if (CFInput.GetButton("Fire"))
                 {
