@@ -105,7 +105,7 @@ public class GamePlay : MonoBehaviour
         FPSPlayerComponent = Camera.main.GetComponent<CameraControl>().playerObj.GetComponent<FPSPlayer>();
         playerWeapons = FindObjectOfType<PlayerWeapons>();
         input = FindObjectOfType<InputControl>();
-        txt.text = numberList[Random.Range(0, numberList.Length)] + string.Empty;
+        txt.text = numberList[Random.Range(0, numberList.Length)];
 
         // story keeps the full text and txt is cleared, so PlayText can type into an empty field.
         story = txt.text;
